@@ -62,12 +62,6 @@ public class CompassController : MonoBehaviour
 
         if (hasDanger)
         {
-            // The null check keeps repeated list changes from stacking tracking coroutines.
-            if (_trackingCoroutine == null)
-            {
-                _trackingCoroutine = StartCoroutine(TrackClosestDangerRoutine());
-            }
-
             // StopCoroutine skips the end of SpinRoutine, so its cleanup of _isSpinning is
             // repeated here.
             if (_spinCoroutine != null)
@@ -75,6 +69,12 @@ public class CompassController : MonoBehaviour
                 StopCoroutine(_spinCoroutine);
                 _spinCoroutine = null;
                 _isSpinning = false;
+            }
+
+            // The null check keeps repeated list changes from stacking tracking coroutines.
+            if (_trackingCoroutine == null)
+            {
+                _trackingCoroutine = StartCoroutine(TrackClosestDangerRoutine());
             }
         }
         else
