@@ -223,7 +223,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy && !destroyed;
+        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
 
         internal void Activate()
         {
