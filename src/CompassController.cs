@@ -44,11 +44,21 @@ public class CompassController : MonoBehaviour
         // Only list changes made while enabled arrive here, so Start also evaluates once for
         // dangers that already exist.
         DangerObject.OnDangerListChanged += EvaluateTargets;
+
+        // A disable stopped the tracking or the spin that these handles still name, so both are
+        // cleared and started again from a fresh evaluation.
+        if (_trackingCoroutine != null || _isSpinning)
+        {
+            _trackingCoroutine = null;
+            _isSpinning = false;
+            EvaluateTargets();
+        }
     }
 
     private void OnDisable()
     {
         DangerObject.OnDangerListChanged -= EvaluateTargets;
+        StopAllCoroutines();
     }
 
     private void Start()

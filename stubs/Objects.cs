@@ -268,6 +268,7 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
+        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
     }
 
     public class Coroutine

@@ -146,6 +146,8 @@ public class GameTests
         Assert.True(widest > 150f);
         Program.Run(1f);
         Assert.True(NeedleAngle(level, anomaly) < 2f);
+        level.Camera.gameObject.SetActive(false);
+        level.Camera.gameObject.SetActive(true);
 
         var near = new GameObject("Near");
         near.transform.position = new Vector3(-2f, 1f, 0f);
@@ -160,6 +162,8 @@ public class GameTests
         var level = Level.Build();
         level.Spawner.gameObject.SetActive(false);
         Program.Run(0.5f);
+        level.Camera.gameObject.SetActive(false);
+        level.Camera.gameObject.SetActive(true);
         Vector3 before = level.Needle.forward;
         Program.Run(0.25f);
         Assert.True(Vector3.Dot(before, level.Needle.forward) < 0.5f);
