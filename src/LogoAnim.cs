@@ -88,7 +88,7 @@ public class LogoAnim : MonoBehaviour
         LeanTween.alpha(_lightImage.rectTransform, 0.1f, 0.1f).setDelay(0.45f);
         // The Menu scene loads only from this final fade's completion. The name must match a scene
         // included in the build.
-        LeanTween.alpha(_lightImage.rectTransform, 1.0f, 0.3f).setDelay(0.7f).setOnComplete(() => { SceneManager.LoadScene("Menu"); }).setDelay(0.5f);
+        LeanTween.alpha(_lightImage.rectTransform, 1.0f, 0.3f).setDelay(0.7f).setOnComplete(() => { SceneManager.LoadScene("Menu"); });
     }
     private void SetAlpha(float a)
     {
