@@ -78,9 +78,9 @@ public class Birds : MonoBehaviour
                 // Smoothed flip via LeanTween
                 Vector3 currentEuler = transform.localEulerAngles;
                 float targetY = (currentEuler.y + 180f) % 360f;
-                Vector3 targetEulerPos = new Vector3(currentEuler.x, targetY, currentEuler.z);
+                Vector3 targetEuler = new Vector3(currentEuler.x, targetY, currentEuler.z);
                 
-                LeanTween.rotateLocal(gameObject, targetEulerPos, _turnDuration).setEase(_ease);
+                LeanTween.rotateLocal(gameObject, targetEuler, _turnDuration).setEase(_ease);
                 yield return new WaitForSeconds(_turnDuration);
             }
 

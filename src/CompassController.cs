@@ -210,12 +210,12 @@ public class CompassController : MonoBehaviour
     {
         // The compass up vector as the LookRotation up keeps the needle in the compass plane. The
         // offset then corrects the model's axes.
-        Quaternion fpsRotation = Quaternion.LookRotation(forwardDirection, _compassCenter.up);
+        Quaternion lookRotation = Quaternion.LookRotation(forwardDirection, _compassCenter.up);
         if (rotationOffset != Vector3.zero)
         {
-            fpsRotation *= Quaternion.Euler(rotationOffset);
+            lookRotation *= Quaternion.Euler(rotationOffset);
         }
-        return fpsRotation;
+        return lookRotation;
     }
 
     private Vector3 GetCurrentLogicalDirection()

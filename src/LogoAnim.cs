@@ -44,9 +44,9 @@ public class LogoAnim : MonoBehaviour
     {
         // Alpha is forced to 0 first so the fade always starts from invisible, whatever alpha the
         // image has in the scene.
-        Color SetColorFalse = PyramidImage.color;
-        SetColorFalse.a = 0;
-        PyramidImage.color = SetColorFalse;
+        Color pyramidColor = PyramidImage.color;
+        pyramidColor.a = 0;
+        PyramidImage.color = pyramidColor;
         LeanTween.alpha(PyramidImage.rectTransform, 1.0f, 1.0f).setEase(LeanTweenType.easeInQuad).setOnComplete(MoveLight);
     }
     private void MoveLine()
