@@ -22,7 +22,7 @@ public class LightSwitcher : MonoBehaviour, I_Interactable
 
     private Coroutine _enableCoroutine;
 
-    public void Interact(Transform _player)
+    public void Interact(Transform playerTransform)
     {
         if (!_isEnabled)
         {

@@ -67,11 +67,11 @@ public class PlayerInteraction : MonoBehaviour
 
             foreach (var script in parentScripts)
             {
-                if (script is I_Interactable interactible)
+                if (script is I_Interactable interactable)
                 {
                     Debug.Log($"Found IInteracteble in parent: {script.GetType().Name} on GameObject {script.gameObject.name}");
                     // The player transform is passed so doors can open away from the player.
-                    interactible.Interact(transform);
+                    interactable.Interact(transform);
                     foundInteractable = true;
                     break;
                 }
@@ -82,10 +82,10 @@ public class PlayerInteraction : MonoBehaviour
                 var childScripts = hit.collider.GetComponentsInChildren<MonoBehaviour>(true);
                 foreach (var script in childScripts)
                 {
-                    if (script is I_Interactable interactible)
+                    if (script is I_Interactable interactable)
                     {
                         Debug.Log($"Found IInteracteble in child: {script.GetType().Name} on GameObject {script.gameObject.name}");
-                        interactible.Interact(transform);
+                        interactable.Interact(transform);
                         foundInteractable = true;
                         break;
                     }
